@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 [Serializable]
@@ -234,6 +235,58 @@ public class Giraffe : GiraffeSsData
 
 	public virtual void OnAttack()
 	{
+	}
+
+	// The main giraffe's actions; a food giraffe never runs them.
+	public virtual void Ending(int n)
+	{
+	}
+
+	public virtual IEnumerator DoAttack()
+	{
+		yield break;
+	}
+
+	public virtual IEnumerator DoMix(Giraffe food)
+	{
+		yield break;
+	}
+
+	public virtual bool Attack(Giraffe food)
+	{
+		return false;
+	}
+
+	public virtual bool Mix(Giraffe food)
+	{
+		return false;
+	}
+
+	public virtual bool CheckAttackFood(Giraffe food)
+	{
+		return false;
+	}
+
+	public virtual bool SetAttackFood(Giraffe food)
+	{
+		return false;
+	}
+
+	public virtual void SetNextAttackFood()
+	{
+	}
+
+	public virtual void ClearNextAttackFood()
+	{
+	}
+
+	public virtual void RemoveNextAttackFood(int id)
+	{
+	}
+
+	public virtual IEnumerator LevelUp()
+	{
+		yield break;
 	}
 
 	public virtual void ChangeTarget()
