@@ -11,6 +11,7 @@ public partial class Ending : MonoBehaviour
     {
         // Stored first because every later step and the click handlers reach the game through m.
         m = manager;
+        _text_pos = 0;
 
         // 各パネルを非表示に初期化
         black_panel.SetActiveRecursively(false);
@@ -296,6 +297,8 @@ public partial class Ending : MonoBehaviour
             last_panel.SetActiveRecursively(true);
             ending_text.text = string.Empty;
             ending_2_text.text = string.Empty;
+            // The dialogue is skipped, so only the credits line is left to read.
+            _text_pos = _ending_desc.Length - 1;
         }
         // テキストの色を設定
         float c2 = 0;
@@ -340,8 +343,7 @@ public partial class Ending : MonoBehaviour
         // BGM開始
         StartCoroutine_Auto(PlayEndingBGM(clip_ending_2));
         
-        // Reads entry 21, the credits line, on both paths. On the LAST path the earlier calls were
-        // skipped, so the entry read depends on _text_pos from previous calls.
+        // Reads entry 21, the credits line, on both paths.
         ending_2_text.text = GetEndingText();
     }
 
@@ -506,7 +508,7 @@ public partial class Ending : MonoBehaviour
     public virtual string GetEndingText(){
         string now;
         // An empty prefix selects Japanese. An index past the last entry throws, so the number of
-        // calls must not exceed the array length.
+        // calls in one ending must not exceed the array length.
         if(Data.prefix == string.Empty){
             now = _ending_desc[_text_pos];
         }else{

@@ -26,8 +26,8 @@ public partial class Ending : MonoBehaviour
     public InfoView info = null;
     public bool bgm_2 = false;
     /// <summary>
-    /// Static, so the read position in the dialogue arrays is shared by every Ending instance and
-    /// is never rewound in the code shown; each GetEndingText call advances it by one.
+    /// Static, so the read position in the dialogue arrays is shared by every Ending instance;
+    /// StartEnding rewinds it, and each GetEndingText call advances it by one.
     /// </summary>
     [NonSerialized]
     public static int _text_pos = 0;

@@ -23,12 +23,12 @@ public class InfoView : MonoBehaviour {
 	
 	// アルパカ1
 	public void OnClickAlpaca1 () {
-		book.manager.PlayClickSE();
+		(book != null ? book.manager : ending.m).PlayClickSE();
 		Application.OpenURL("market://details?id=com.Renlevel.Alpaka");
 	}
 	// アルパカ2
 	public void OnClickAlpaca2 () {
-		book.manager.PlayClickSE();
+		(book != null ? book.manager : ending.m).PlayClickSE();
 		Application.OpenURL("market://details?id=com.Renlevel.Alpaka2");
 	}
 	
