@@ -45,11 +45,14 @@ public class LaunchTests : Play
 		Assert.True(Data.ChangeVolume());
 		Assert.Equal("1", Saved("VOLUME_OFF"));
 		Relaunch();
-		Assert.DoesNotContain("sound", Do("wait 1", "click Manager OnClickScreenShot", "look"));
+		Do("wait 1", "click Manager OnClickScreenShot");
 		Down(0);
-		Touch(0);
-		for (int i = 0; i < 40; i++) Assert.DoesNotContain("sound", Do("wait 0.05", "look"));
+		Eat(0);
 		Assert.Equal(3, Data.exp);
+		// No attack, click or mix clip was ever set, and no BGM plays.
+		Assert.Null(main.audio.clip);
+		Assert.Null(m.game_main.audio.clip);
+		Assert.False(m.game_main.bgm.audio.isPlaying);
 
 		Assert.False(Data.ChangeVolume());
 		Assert.Equal("0", Saved("VOLUME_OFF"));
