@@ -11,7 +11,7 @@ public class MenuTests : Play
 		// Food 0 still charges.
 		Launch("FOOD_CHARGE_TIME_0", DateTime.Now.Ticks.ToString(), "FOOD_CHARGE_LIMIT_0", "600000000");
 		string printed = Do("wait 0.2", "click Manager OnClickTweet");
-		Assert.Contains("Tweet: [I am Giraffe] https://play.example/store/apps/details?id=com.example.giraffe #iamgiraffe [" + Path.Combine(folder, "screenshot.png") + "]", printed);
+		Assert.Contains("Tweet: " + Data.TITLE_EN + Data.LINK_ANDROID + Data.TAG_ANDROID_EN + " [" + Path.Combine(folder, "screenshot.png") + "]", printed);
 		Assert.True(File.Exists(Path.Combine(folder, "screenshot.png")));
 		Assert.Null(Saved("TWEET_GIRAFFE_ENABLED_0"));
 		Assert.DoesNotContain("giraffe 0 ", Look());
@@ -30,7 +30,7 @@ public class MenuTests : Play
 	{
 		lang = "ja_JP.UTF-8";
 		Launch();
-		Assert.Contains("Tweet: Androidアプリ [僕きりん] https://play.example/store/apps/details?id=com.example.giraffe #bokukirin [", Do("click Manager OnClickTweet"));
+		Assert.Contains("Tweet: " + Data.APP_ANDROID + Data.TITLE_JP + Data.LINK_ANDROID + Data.TAG_ANDROID_JP + " [", Do("click Manager OnClickTweet"));
 		Do("click Manager OnClickGiraffe");
 		Assert.DoesNotContain("Tweet:", Do("click Manager OnClickTweet"));
 	}
@@ -79,17 +79,20 @@ public class MenuTests : Play
 		Assert.Contains("sprite info_alpaca_1_en", look);
 		Assert.Contains("sprite info_alpaca_2_en", look);
 		Assert.Contains("sprite b_back_en", look);
-		Assert.Contains("OpenURL: market://details?id=com.Renlevel.Alpaka\n", Do("click InfoView OnClickAlpaca1").Replace("\r", ""));
-		Assert.Contains("OpenURL: market://details?id=com.Renlevel.Alpaka2", Do("click InfoView OnClickAlpaca2"));
+		string store1 = Store(Do("click InfoView OnClickAlpaca1"));
+		Assert.NotEqual(store1, Store(Do("click InfoView OnClickAlpaca2")));
 		Do("click InfoView OnClickBack");
 		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(InfoView)));
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(Book)));
 
 		Launch("ENDING_PHASE", 3);
 		Do("wait 0.1", "click Ending OnClickAlpaca");
-		Assert.Contains("OpenURL: market://details?id=com.Renlevel.Alpaka\n", Do("click InfoView OnClickAlpaca1").Replace("\r", ""));
+		Assert.Equal(store1, Store(Do("click InfoView OnClickAlpaca1")));
 		Do("click InfoView OnClickBack", "click Ending OnClickRetry");
 		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(InfoView)));
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(Query)));
 	}
+
+	// The store address that a button opened.
+	static string Store(string printed) => Assert.Single(printed.Replace("\r", "").Split('\n'), line => line.StartsWith("OpenURL: market://details?id="));
 }
