@@ -174,6 +174,7 @@ public static class Data {
 			if(exp >= LEVEL_EXP[level]) {
 				exp = 0;
 				level++;
+				up = true;
 
 				PlayerPrefs.SetInt("GIRAFFE_LEVEL", level);
 				giraffe_enabled[level] = YES;
@@ -183,7 +184,7 @@ public static class Data {
 
 			// The lifetime total is clamped to EXP_MAX, so it never exceeds the sum of all level
 			// costs.
-			if(total_exp + exp <= EXP_MAX) total_exp += exp;
+			if(total_exp + m <= EXP_MAX) total_exp += m;
 			else total_exp = EXP_MAX;
 
 			PlayerPrefs.SetInt("GIRAFFE_TOTAL_EXP", total_exp);

@@ -320,8 +320,7 @@ public class GiraffeMain : Giraffe
 	{
 		int get_index = -1;
 		
-		// Every entry with the id is nulled, but only the last match is closed up, so several
-		// matches leave gaps.
+		// Every entry with the id is nulled, then every gap is closed up.
 		for(int i = 0; i < next_food.Length; i++)
 		{
 			if(next_food[i] == null)
@@ -336,20 +335,18 @@ public class GiraffeMain : Giraffe
 		
 		if(get_index != -1)
 		{
-			int i = get_index + 1;
-			for(; i < next_food.Length; i++)
+			int n = 0;
+			for(int i = 0; i < next_food.Length; i++)
 			{
-				if(next_food[i] == null)
-					 break;
-				
-				next_food[i - 1] = next_food[i];
+				if(next_food[i] != null)
+					next_food[n++] = next_food[i];
 			}
-			next_food[i - 1] = null;
+			for(; n < next_food.Length; n++)
+				next_food[n] = null;
 			
-			// Unlike SetNextAttackFood, the head is copied without being removed from the queue.
-			current_food = next_food[0];
-			if(current_food != null)
-				target = current_food.transform.position;
+			// Only when the current food is the one that got up does the queue's head take its place.
+			if(current_food != null && current_food._id == id)
+				SetNextAttackFood();
 		}
 	}
 	

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 [System.Serializable]
@@ -127,14 +128,15 @@ public class Manager : MonoBehaviour {
 		
 		// スクリーンショットを撮る
 		string name = "screenshot.png";
-		// CaptureScreenshot writes under persistentDataPath on device, and the same fixed name is
-		// overwritten on each tweet.
-		Application.CaptureScreenshot(name);
 		// ツイートを行うパス
 		string path = Application.persistentDataPath + "/" + name;
+		// CaptureScreenshot writes under persistentDataPath on device, and the same fixed name is
+		// overwritten on each tweet, so the last one is removed first and the tweet waits for this one.
+		System.IO.File.Delete(path);
+		Application.CaptureScreenshot(name);
 		// ツイートをする
 		string str = Data.GetTweetStr();
-		WebMediator.DoTweet(str, path);
+		StartCoroutine_Auto(WaitScreenshot(path, () => WebMediator.DoTweet(str, path)));
 		
 		// Unlocking takes effect only if tweeting is currently enabled, and that check is made
 		// inside.
@@ -164,7 +166,13 @@ public class Manager : MonoBehaviour {
 		
 		Debug.Log("GIRAFFE : " + path);
 		
-		WebMediator.SaveGallery(path);
+		StartCoroutine_Auto(WaitScreenshot(path, () => WebMediator.SaveGallery(path)));
+	}
+	
+	// CaptureScreenshot writes the file only at the frame's end: wait for it, then hand it on.
+	IEnumerator WaitScreenshot (string path, Action send) {
+		while( !System.IO.File.Exists(path) ) yield return null;
+		send();
 	}
 	
 	// メインに戻る

@@ -215,13 +215,15 @@ namespace UnityEngine
 		internal static List<MonoBehaviour> fresh = new List<MonoBehaviour>();
 		static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static List<Coroutine> coroutines = new List<Coroutine>();
+		// Work that the engine does at the end of the frame, after the coroutines.
+		internal static List<Action> frameEnd = new List<Action>();
 		internal static double time;
 		public static bool quit;
 
 		// A fresh engine, as a new process has.
 		public static void Reset()
 		{
-			objects.Clear(); fresh.Clear(); behaviours.Clear(); coroutines.Clear();
+			objects.Clear(); fresh.Clear(); behaviours.Clear(); coroutines.Clear(); frameEnd.Clear();
 			time = 0; quit = false;
 			PlayerPrefs.values = null;
 			Input.Set(false, new Vector3(), null);
@@ -260,6 +262,8 @@ namespace UnityEngine
 			}
 			foreach (Coroutine c in coroutines.ToArray())
 				if (c.resume <= time + 0.0001f) Step(c);
+			foreach (Action a in frameEnd.ToArray()) a();
+			frameEnd.Clear();
 			behaviours.RemoveAll(b => b.gameObject.destroyed);
 			Input.Step();
 		}

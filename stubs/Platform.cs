@@ -35,8 +35,14 @@ namespace UnityEngine
 
 		public static void Quit() { Engine.quit = true; }
 
-		// Writes a blank PNG of the screen's size.
+		// As on the device, the file is written only at the end of the frame.
 		public static void CaptureScreenshot(string filename)
+		{
+			Engine.frameEnd.Add(() => Write(filename));
+		}
+
+		// Writes a blank PNG of the screen's size.
+		static void Write(string filename)
 		{
 			MemoryStream rows = new MemoryStream();
 			using (ZLibStream z = new ZLibStream(rows, CompressionLevel.Optimal, true))

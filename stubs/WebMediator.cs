@@ -11,7 +11,8 @@ public static class WebMediator
 
 	public static void DoTweet(string text, string imagePath)
 	{
-		Console.WriteLine("Tweet: " + text + " [" + imagePath + "]");
+		// The image is attached as it stands now: a file not yet written fails the tweet.
+		Console.WriteLine("Tweet: " + text + " [" + imagePath + ", " + File.ReadAllBytes(imagePath).Length + " bytes]");
 	}
 
 	public static void SaveGallery(string path)

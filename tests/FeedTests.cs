@@ -50,7 +50,8 @@ public class FeedTests : Play
 		Assert.True(Vector3.Distance(main.transform.position, food.transform.position) < 1.5f);
 		Assert.Contains("sound attack", Look());
 		Until(() => food.state == Giraffe.STATE.DAMAGE, 1);
-		float x = food.transform.position.x, away = System.Math.Sign(x - main.transform.position.x);
+		// Knocked away from the giraffe, to the right when they stand level.
+		float x = food.transform.position.x, away = main.transform.position.x > x ? -1 : 1;
 		Until(() => food.state == Giraffe.STATE.DOWN, 3);
 		Assert.Equal(GiraffeManager.FOOD_STATE.DOWN, gm.food_state[0]);
 		Assert.Equal("g_1_down_run_ssa", food._sprite.Animation.name);
@@ -60,19 +61,21 @@ public class FeedTests : Play
 	[Fact]
 	public void A_touch_on_a_downed_food_eats_it()
 	{
-		Launch();
+		// One food was eaten before.
+		Launch("GIRAFFE_EXP", 3, "GIRAFFE_TOTAL_EXP", 3);
 		Down(0);
 		Touch(0);
 		Until(() => main._sprite.Animation.name == "g_1_mix_run_ssa", 2);
 		Assert.Contains("sound mix", Look());
 		Until(() => gm.food_state[0] == GiraffeManager.FOOD_STATE.CHARGE, 3);
-		Assert.Equal("3", Saved("GIRAFFE_EXP"));
+		Assert.Equal("6", Saved("GIRAFFE_EXP"));
+		Assert.Equal("6", Saved("GIRAFFE_TOTAL_EXP"));
 		Assert.Equal("1", Saved("TOTAL_GIRAFFE_COUNT"));
 		Assert.NotEqual("1", Saved("FOOD_CHARGE_TIME_0"));
 		Assert.DoesNotContain("giraffe 0 ", Look());
-		Assert.Contains("text exp_text: 3/30", Look());
+		Assert.Contains("text exp_text: 6/30", Look());
 		Until(() => !m.game_main.exp_gauge._sprite.IsPlaying(), 1);
-		Assert.Equal(30, m.game_main.exp_gauge._sprite._animeFrame);
+		Assert.Equal(60, m.game_main.exp_gauge._sprite._animeFrame);
 	}
 
 	[Fact]
@@ -86,6 +89,15 @@ public class FeedTests : Play
 		Assert.Same(gm.foods[4], main.next_food[0]);
 		Assert.Null(main.next_food[1]);
 		Until(() => gm.food_state[0] == GiraffeManager.FOOD_STATE.DOWN && gm.food_state[4] == GiraffeManager.FOOD_STATE.DOWN, 6);
+
+		// A downed food touched twice is queued twice; when it gets up, the food being walked to
+		// stays the target and the rest of the queue stays in turn.
+		Down(5);
+		foreach (int id in new[] { 4, 0, 5, 0 }) gm.TouchFoodGiraffe(gm.foods[id].gameObject);
+		gm.down_count[0] = GiraffeManager.RESTORE_MAX - 1;
+		gm.UpdateGiraffe();
+		Assert.Same(gm.foods[4], main.current_food);
+		Assert.Equal(new[] { gm.foods[5], null }, main.next_food.Take(2));
 	}
 
 	[Fact]

@@ -10,15 +10,17 @@ public class MenuTests : Play
 	{
 		// Food 0 still charges.
 		Launch("FOOD_CHARGE_TIME_0", DateTime.Now.Ticks.ToString(), "FOOD_CHARGE_LIMIT_0", "600000000");
-		string printed = Do("wait 0.2", "click Manager OnClickTweet");
-		Assert.Contains("Tweet: " + Data.TITLE_EN + Data.LINK_ANDROID + Data.TAG_ANDROID_EN + " [" + Path.Combine(folder, "screenshot.png") + "]", printed);
+		string printed = Do("wait 0.2", "click Manager OnClickTweet", "wait 0.1");
+		Assert.Contains("Tweet: " + Data.TITLE_EN + Data.LINK_ANDROID + Data.TAG_ANDROID_EN + " [" + Path.Combine(folder, "screenshot.png") + ", ", printed);
 		Assert.True(File.Exists(Path.Combine(folder, "screenshot.png")));
 		Assert.Null(Saved("TWEET_GIRAFFE_ENABLED_0"));
 		Assert.DoesNotContain("giraffe 0 ", Look());
 
 		gm.tweet_time = 0;
 		Assert.Contains("sprite tweet_spec_en\n", Do("wait 0.02", "look").Replace("\r", ""));
-		Do("click Manager OnClickTweet", "wait 0.3");
+		// The second tweet waits for its own screenshot rather than sending the first one's.
+		Assert.DoesNotContain("Tweet:", Do("click Manager OnClickTweet"));
+		Assert.Contains("Tweet:", Do("wait 0.3"));
 		for (int i = 0; i < 10; i++) Assert.Equal("1", Saved("TWEET_GIRAFFE_ENABLED_" + i));
 		string look = Look();
 		for (int i = 0; i < 20; i++) Assert.Contains("giraffe " + i + " ", look);
@@ -30,16 +32,16 @@ public class MenuTests : Play
 	{
 		lang = "ja_JP.UTF-8";
 		Launch();
-		Assert.Contains("Tweet: " + Data.APP_ANDROID + Data.TITLE_JP + Data.LINK_ANDROID + Data.TAG_ANDROID_JP + " [", Do("click Manager OnClickTweet"));
+		Assert.Contains("Tweet: " + Data.APP_ANDROID + Data.TITLE_JP + Data.LINK_ANDROID + Data.TAG_ANDROID_JP + " [", Do("click Manager OnClickTweet", "wait 0.1"));
 		Do("click Manager OnClickGiraffe");
-		Assert.DoesNotContain("Tweet:", Do("click Manager OnClickTweet"));
+		Assert.DoesNotContain("Tweet:", Do("click Manager OnClickTweet", "wait 0.1"));
 	}
 
 	[Fact]
 	public void A_screenshot_lands_in_the_gallery()
 	{
 		Launch();
-		string printed = Do("click Manager OnClickScreenShot");
+		string printed = Do("click Manager OnClickScreenShot", "wait 0.1");
 		string saved = printed.Substring(printed.IndexOf("Gallery: ") + 9).Trim();
 		Assert.Equal(Path.Combine(folder, "Gallery"), Path.GetDirectoryName(saved));
 		Assert.True(File.Exists(saved));
@@ -54,7 +56,7 @@ public class MenuTests : Play
 		Assert.Contains("text page_3: 4.3m 707kg", look);
 		Assert.DoesNotContain("page_2", look);
 		Assert.Contains("text count_text: 7", look);
-		Assert.DoesNotContain("Gallery:", Do("click Manager OnClickScreenShot"));
+		Assert.DoesNotContain("Gallery:", Do("click Manager OnClickScreenShot", "wait 0.1"));
 		Touch(0);
 		Assert.NotEqual(Giraffe.STATE.ATTACK, main.state);
 
