@@ -376,7 +376,7 @@ public partial class Ending : MonoBehaviour
             audio.Play();
             while (audio.volume < 1.0f) {
                 yield return new WaitForSeconds(0.2f);
-                audio.volume = audio.volume += 0.1f;
+                audio.volume += 0.1f;
             }
         }
     }
@@ -387,7 +387,7 @@ public partial class Ending : MonoBehaviour
             // The loop ends only when the volume is exactly 0.
             while (audio.volume != 0) {
                 yield return new WaitForSeconds(0.2f);
-                audio.volume = audio.volume -= 0.1f;
+                audio.volume -= 0.1f;
             }
             audio.Pause();
         }

@@ -9,19 +9,15 @@ public class GameAbstruct : MonoBehaviour
     /// </summary>
     public virtual GameObject GetRaycastObj(Camera c, Vector2 pos)
     {
-        RaycastHit hit;
-        hit = default(RaycastHit);
-        RaycastHit h = hit;
+        RaycastHit h;
         Ray ray = c.ScreenPointToRay(pos);
         if (Physics.Raycast(ray, out h))
         {
-            GameObject result = h.collider.gameObject;
-            return result;
+            return h.collider.gameObject;
         }
         else
         {
-            GameObject result = null;
-            return result;
+            return null;
         }
     }
 }

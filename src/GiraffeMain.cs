@@ -406,7 +406,7 @@ public class GiraffeMain : Giraffe
 		SetStayPause();
 		
 		// Scales experience to gauge units, e.g. exp 50, level need 200, gauge max 100 gives 25.
-		float exp = Data.exp * 1.0f * ((float)gm.game_main.exp_gauge.max / (float)Data.LEVEL_EXP[Data.level]);
+		float exp = Data.exp * ((float)gm.game_main.exp_gauge.max / Data.LEVEL_EXP[Data.level]);
 		gm.game_main.exp_gauge.SetGauge((int)exp, false, true);
 		gm.game_main.exp_gauge.SetExpText(Data.exp, Data.LEVEL_EXP[Data.level]);
 		

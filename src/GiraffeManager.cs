@@ -231,7 +231,7 @@ public class GiraffeManager : MonoBehaviour {
 			Data.UpdateExp(exp);
 			// The gauge is scaled from exp to the bar width. For example, exp 50 of LEVEL_EXP 200
 			// on a bar max of 100 gives 25.
-			float n = (float)Data.exp * 1.0f * (game_main.exp_gauge.max * 1.0f / (float)Data.LEVEL_EXP[Data.level] * 1.0f);
+			float n = Data.exp * (game_main.exp_gauge.max * 1.0f / Data.LEVEL_EXP[Data.level]);
 			game_main.exp_gauge.SetGauge((int)n, false, false);
 			game_main.exp_gauge.SetExpText(Data.exp, Data.LEVEL_EXP[Data.level]);
 		}
