@@ -27,8 +27,8 @@ public class GameMain : GameAbstruct
 		// Scales current experience onto the gauge's frame range; with max 300 and 150 of 600
 		// needed, the gauge is set to frame 75. Data.LEVEL_EXP[Data.level] must be nonzero and
 		// level must index it.
-		float lex = Data.exp*1.0f*((((float)(exp_gauge.max))*1.0f)/((float)(Data.LEVEL_EXP[Data.level]))*1.0f);
-		exp_gauge.SetGauge(((int)(lex)), false, false);
+		float lex = Data.exp*(exp_gauge.max*1.0f/Data.LEVEL_EXP[Data.level]);
+		exp_gauge.SetGauge((int)lex, false, false);
 		exp_gauge.SetExpText(Data.exp, Data.LEVEL_EXP[Data.level]);
 		gm.Run();
 		gm.FoodGiraffeEnable(true);
@@ -38,7 +38,7 @@ public class GameMain : GameAbstruct
 
 	public virtual void Update()
 	{
-		if (((running && touch) && (Data.ending == Data.ENDING.NONE)))
+		if (running && touch && Data.ending == Data.ENDING.NONE)
 		{
 			TouchEvent();
 		}
@@ -48,14 +48,14 @@ public class GameMain : GameAbstruct
 	{
 		GameObject obj = null;
 		// Fires on the press frame and on every held frame, so holding the button keeps feeding.
-		if ((Input.GetMouseButtonDown(0) || Input.GetMouseButton(0)))
+		if (Input.GetMouseButtonDown(0) || Input.GetMouseButton(0))
 		{
 			// Only x and y matter for the raycast helper, so the z of mousePosition is dropped.
-			Vector2 pos = new Vector2(Input.mousePosition.x, ((float)(Input.mousePosition.y)));
+			Vector2 pos = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
 			obj = base.GetRaycastObj(Camera.main, pos);
 			// Assumes every hit collider has a parent transform; a parentless hit would throw
 			// here.
-			if (((((obj != null) && ((Data.level<Data.LEVEL_MAX))) && ((obj.transform.parent.gameObject.name=="giraffe"))) && ((Data.level<Data.LEVEL_MAX))))
+			if (obj != null && Data.level<Data.LEVEL_MAX && obj.transform.parent.gameObject.name=="giraffe")
 			{
 				gm.TouchFoodGiraffe(obj.transform.parent.gameObject);
 			}
@@ -64,13 +64,13 @@ public class GameMain : GameAbstruct
 
 	public virtual void PlayMix()
 	{
-		if ((Data.volume_off==Data.NO))
+		if (Data.volume_off==Data.NO)
 		{
 			// Restarts only when switching clips, so repeated calls for the same clip do not cut
 			// it off mid-play.
-			if (((audio.clip==clip_mix)))
+			if (audio.clip==clip_mix)
 			{
-				if (!(audio.isPlaying))
+				if (!audio.isPlaying)
 				{
 					audio.Play();
 				}
@@ -86,11 +86,11 @@ public class GameMain : GameAbstruct
 
 	public virtual void PlayClick()
 	{
-		if ((Data.volume_off==Data.NO))
+		if (Data.volume_off==Data.NO)
 		{
-			if (((audio.clip==clip_touch)))
+			if (audio.clip==clip_touch)
 			{
-				if (!(audio.isPlaying))
+				if (!audio.isPlaying)
 				{
 					audio.Play();
 				}
@@ -109,7 +109,7 @@ public class GameMain : GameAbstruct
 	/// </summary>
 	public virtual IEnumerator PlayBGM()
 	{
-		if ((Data.volume_off==Data.NO))
+		if (Data.volume_off==Data.NO)
 		{
 			bgm.audio.volume = 0.5f;
 			bgm.audio.Play();

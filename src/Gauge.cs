@@ -26,7 +26,7 @@ public class Gauge : MonoBehaviour
 	public virtual void SetExpText(int exp, int exp_max)
 	{
 		// The last playable level shows "-/-" because there is no next threshold to show.
-		if ((Data.level+1<Data.LEVEL_MAX))
+		if (Data.level+1<Data.LEVEL_MAX)
 		{
 			exp_text.text = exp + "/" + exp_max;
 		}
@@ -48,14 +48,14 @@ public class Gauge : MonoBehaviour
 		{
 			_sprite.PlayCount = 1;
 			_sprite._endAnimeFrame = val;
-			if ((!(reverse)))
+			if (!reverse)
 			{
-				if (((_sprite.PlayDirection!=SsAnimePlayDirection.forward)))
+				if (_sprite.PlayDirection!=SsAnimePlayDirection.forward)
 				{
 					_sprite.PlayDirection = SsAnimePlayDirection.forward;
 				}
 				_sprite.AnimationFinished = null;
-				if ((!(_sprite.IsPlaying())))
+				if (!_sprite.IsPlaying())
 				{
 					_sprite.Play();
 				}
@@ -66,7 +66,7 @@ public class Gauge : MonoBehaviour
 				// direction so later fills animate upward.
 				_sprite.SetPlayDirection(SsAnimePlayDirection.reverse, true);
 				_sprite.AnimationFinished = delegate { ReverseFinished(); };
-				if ((!(_sprite.IsPlaying())))
+				if (!_sprite.IsPlaying())
 				{
 					_sprite.Play();
 				}

@@ -66,14 +66,14 @@ public class Giraffe : GiraffeSsData
 		pos.z = z;
 		transform.position = pos;
 		_sprite.renderer.enabled = true;
-		if ((cldr!=null))
+		if (cldr!=null)
 		{
 			// Layer 0 makes the collider hittable again; Stop puts it on layer 2 so raycasts skip
 			// it.
 			cldr.gameObject.layer = 0;
 		}
 		// Level 0 always starts with the first stay animation; other levels pick one at random.
-		if ((level==0))
+		if (level==0)
 		{
 			GetSsStay1();
 			_sprite.PlayCount = 0;
@@ -90,7 +90,7 @@ public class Giraffe : GiraffeSsData
 	{
 		running = false;
 		_sprite.renderer.enabled = false;
-		if ((cldr!=null))
+		if (cldr!=null)
 		{
 			cldr.gameObject.layer = 2;
 		}
@@ -102,31 +102,31 @@ public class Giraffe : GiraffeSsData
 	{
 		if (running)
 		{
-			if ((state==STATE.STAY))
+			if (state==STATE.STAY)
 			{
 				OnStay();
 			}
 			else
 			{
-				if ((state==STATE.WALK))
+				if (state==STATE.WALK)
 				{
 					OnWalk();
 				}
 				else
 				{
-					if ((state==STATE.DAMAGE))
+					if (state==STATE.DAMAGE)
 					{
 						OnDamage();
 					}
 					else
 					{
-						if ((state==STATE.ATTACK))
+						if (state==STATE.ATTACK)
 						{
 							OnAttack();
 						}
 						else
 						{
-							if ((state==STATE.MIX))
+							if (state==STATE.MIX)
 							{
 								OnMix();
 							}
@@ -141,19 +141,19 @@ public class Giraffe : GiraffeSsData
 	{
 		// Range with int bounds excludes 3, so r is 0, 1 or 2.
 		int r = UnityEngine.Random.Range(0, 3);
-		if ((r==0))
+		if (r==0)
 		{
 			GetSsStay1();
 		}
 		else
 		{
-			if ((r==1))
+			if (r==1)
 			{
 				GetSsStay2();
 			}
 			else
 			{
-				if ((r==2))
+				if (r==2)
 				{
 					GetSsStay3();
 				}
@@ -168,8 +168,8 @@ public class Giraffe : GiraffeSsData
 	{
 		// Depth follows height: each unit above pos_base pushes z back by 1.1, so lower giraffes
 		// draw in front.
-		float _y = ((this.transform.position.y-pos_base.transform.position.y));
-		return ((pos_base.transform.position.z+((_y*1.1f))));
+		float _y = this.transform.position.y-pos_base.transform.position.y;
+		return pos_base.transform.position.z+_y*1.1f;
 	}
 
 	public virtual void SetDown()
@@ -185,13 +185,13 @@ public class Giraffe : GiraffeSsData
 		// Each frame has a 1 in 200 chance to switch idle pose and another 1 in 200 to start
 		// walking, so the rate depends on frame rate.
 		int r = UnityEngine.Random.Range(0, 200);
-		if ((r==1))
+		if (r==1)
 		{
 			SetStayPause();
 		}
 		else
 		{
-			if ((r==10))
+			if (r==10)
 			{
 				ChangeTarget();
 			}
@@ -209,7 +209,7 @@ public class Giraffe : GiraffeSsData
 		// Target z is matched to the new z so the distance check below measures only x and y.
 		target.z = z;
 		// Arrival within 0.5 units ends the walk, which avoids chasing an exact point.
-		if ((0.5f>Vector3.Distance(transform.position, target)))
+		if (0.5f>Vector3.Distance(transform.position, target))
 		{
 			SetStayPause();
 		}
@@ -220,9 +220,9 @@ public class Giraffe : GiraffeSsData
 		transform.position = Vector3.MoveTowards(transform.position, target, 2*Time.deltaTime*0.5f);
 		// Knockback is 1 unit per second toward a point about 1.4 units away, then the giraffe
 		// goes down.
-		if (((0.5f>Vector3.Distance(transform.position, target)) || ((transform.position==target))))
+		if (0.5f>Vector3.Distance(transform.position, target) || transform.position==target)
 		{
-			if ((state!=STATE.DOWN))
+			if (state!=STATE.DOWN)
 			{
 				SetDown();
 			}
@@ -306,13 +306,13 @@ public class Giraffe : GiraffeSsData
 	public virtual void ChangeDir(Vector3 t)
 	{
 		// Equal x leaves the facing unchanged.
-		if ((this.transform.position.x<t.x))
+		if (this.transform.position.x<t.x)
 		{
 			_sprite.hFlip = true;
 		}
 		else
 		{
-			if ((this.transform.position.x>t.x))
+			if (this.transform.position.x>t.x)
 			{
 				_sprite.hFlip = false;
 			}
@@ -324,11 +324,11 @@ public class Giraffe : GiraffeSsData
 		const float MOVE_RANGE = 6.0f;
 		// Clamps the vertical range to 6 units either side of the current y, kept inside the play
 		// area bounds.
-		float min = ((((this.transform.position.y-MOVE_RANGE))>=gm.area_bottom.position.y) ? ((this.transform.position.y-MOVE_RANGE)) : gm.area_bottom.position.y);
-		float max = ((((this.transform.position.y+MOVE_RANGE))<=gm.area_top_l.position.y) ? ((this.transform.position.y+MOVE_RANGE)) : gm.area_top_l.position.y);
+		float min = this.transform.position.y-MOVE_RANGE>=gm.area_bottom.position.y ? this.transform.position.y-MOVE_RANGE : gm.area_bottom.position.y;
+		float max = this.transform.position.y+MOVE_RANGE<=gm.area_top_l.position.y ? this.transform.position.y+MOVE_RANGE : gm.area_top_l.position.y;
 		float _y = UnityEngine.Random.Range(min, max);
 		float _x = UnityEngine.Random.Range(gm.area_top_l.position.x, gm.area_top_r.position.x);
-		return (new Vector3(_x, _y, this.transform.position.z));
+		return new Vector3(_x, _y, this.transform.position.z);
 	}
 
 	public virtual void Damage()
@@ -338,20 +338,20 @@ public class Giraffe : GiraffeSsData
 		_sprite.PlayCount = 0;
 		_sprite.Play();
 		// Knocks this giraffe away from gm.giraffe horizontally and slightly upward.
-		if ((gm.giraffe.transform.position.x>this.transform.position.x))
+		if (gm.giraffe.transform.position.x>this.transform.position.x)
 		{
-			target = (new Vector3(((this.transform.position.x-1.2f)), ((this.transform.position.y+0.7f)), this.transform.position.z));
+			target = new Vector3(this.transform.position.x-1.2f, this.transform.position.y+0.7f, this.transform.position.z);
 		}
 		else
 		{
-			target = (new Vector3(((this.transform.position.x+1.2f)), ((this.transform.position.y+0.7f)), this.transform.position.z));
+			target = new Vector3(this.transform.position.x+1.2f, this.transform.position.y+0.7f, this.transform.position.z);
 		}
 		ChangeDir(target);
 	}
 
 	public virtual void PlayAttack()
 	{
-		if ((Data.volume_off==Data.NO))
+		if (Data.volume_off==Data.NO)
 		{
 			audio.Stop();
 			audio.clip = clip_attack;
@@ -361,7 +361,7 @@ public class Giraffe : GiraffeSsData
 
 	public virtual void PlayPull()
 	{
-		if ((Data.volume_off==Data.NO))
+		if (Data.volume_off==Data.NO)
 		{
 			audio.Stop();
 			audio.clip = clip_pull;
