@@ -406,7 +406,7 @@ public partial class Ending : MonoBehaviour
     }
     
     public virtual void OnClickGiraffe() {
-        // touch stays false after this call; nothing in this class sets it back.
+        // touch stays false until Manager.BackToMain closes the album.
         if(touch){
             m.OnClickGiraffe();
             touch = false;
@@ -503,7 +503,7 @@ public partial class Ending : MonoBehaviour
     }
     
     /*****************
-     * ENdigng Logic
+     * Ending Logic
      * **************/
     public virtual string GetEndingText(){
         string now;

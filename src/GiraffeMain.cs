@@ -411,8 +411,7 @@ public class GiraffeMain : Giraffe
 		gm.game_main.exp_gauge.SetExpText(Data.exp, Data.LEVEL_EXP[Data.level]);
 		
 		ClearNextAttackFood();
-		// State is still LEVEL_UP here because SetStayPause is assumed not to change it, so
-		// ChangeTarget is never reached.
+		// SetStayPause has set STAY and the queue is cleared, so ChangeTarget runs.
 		if(current_food == null && state != STATE.LEVEL_UP)
 			ChangeTarget();
 	}

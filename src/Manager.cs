@@ -131,7 +131,8 @@ public class Manager : MonoBehaviour {
 		// ツイートを行うパス
 		string path = Application.persistentDataPath + "/" + name;
 		// CaptureScreenshot writes under persistentDataPath on device, and the same fixed name is
-		// overwritten on each tweet, so the last one is removed first and the tweet waits for this one.
+		// overwritten on each tweet, so the last one is removed first and the tweet waits for this
+		// one.
 		System.IO.File.Delete(path);
 		Application.CaptureScreenshot(name);
 		// ツイートをする

@@ -52,14 +52,14 @@ public class Query : MonoBehaviour
 
         if (query == REVIEW)
         {
-            sprite.spriteName = ("info_review_str" + Data.prefix);
+            sprite.spriteName = "info_review_str" + Data.prefix;
         }
         else if (query == RESET)
         {
-            sprite.spriteName = ("info_retry_str" + Data.prefix);
+            sprite.spriteName = "info_retry_str" + Data.prefix;
         }
-        b_yes.spriteName = ("b_yes" + Data.prefix);
-        b_no.spriteName = ("b_no" + Data.prefix);
+        b_yes.spriteName = "b_yes" + Data.prefix;
+        b_no.spriteName = "b_no" + Data.prefix;
     }
 
     public virtual void OnClickYes()
