@@ -30,7 +30,7 @@ public partial class Ending : MonoBehaviour
             m.game_main.touch = false;
             // Records that the ending has started; 3 is saved once the final screen is reached and
             // 0 after a retry.
-            Data.SaveEndingState(1);
+            Data.SaveEndingState((int)Data.ENDING.PHASE_1);
             // 数秒待つ
             yield return new WaitForSeconds(3);
             // 背景を徐々に暗くする
@@ -311,7 +311,7 @@ public partial class Ending : MonoBehaviour
 
         Debug.Log("ENDING LAST");
         // Both branches reach this point, so state 3 is saved on the LAST path as well.
-        Data.SaveEndingState(3); // 3を保存
+        Data.SaveEndingState((int)Data.ENDING.LAST); // 3を保存
         // いじってよし！
         touch = true;
         // 各アイコン最終的なものを出す
@@ -474,7 +474,7 @@ public partial class Ending : MonoBehaviour
         m.game_main.exp_gauge.SetExpText(Data.exp, Data.LEVEL_EXP[0]);
 
         // Set after the data reset so the saved ending state matches the restarted game.
-        Data.SaveEndingState(0);
+        Data.SaveEndingState((int)Data.ENDING.NONE);
         m.FinishEnding();
     }
     

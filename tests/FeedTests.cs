@@ -14,13 +14,13 @@ public class FeedTests : Play
 		for (int f = 0; f < 12; f++)
 			foreach (string l in Do("wait 0.017", "look").Split('\n').Where(l => l.StartsWith("giraffe ") && !l.StartsWith("giraffe main")))
 				if (shown.Add(l.Split(' ')[1])) Assert.Matches("g_1_(stay_\\d_run_ssa STAY|walk_run_ssa WALK)", l);
-		Assert.Equal(10, shown.Count);
+		Assert.Equal(GiraffeManager.TWEET_GIRAFFE_ID, shown.Count);
 		bool walked = false;
 		for (int t = 0; t < 300; t++)
 		{
 			Do("wait 0.1");
 			walked |= gm.foods.Any(f => f.state == Giraffe.STATE.WALK);
-			foreach (Giraffe f in gm.foods.Take(10))
+			foreach (Giraffe f in gm.foods.Take(GiraffeManager.TWEET_GIRAFFE_ID))
 			{
 				Vector3 p = f.transform.position;
 				Assert.InRange(p.x, -10, 10);

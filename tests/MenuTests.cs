@@ -21,9 +21,9 @@ public class MenuTests : Play
 		// The second tweet waits for its own screenshot rather than sending the first one's.
 		Assert.DoesNotContain("Tweet:", Do("click Manager OnClickTweet"));
 		Assert.Contains("Tweet:", Do("wait 0.3"));
-		for (int i = 0; i < 10; i++) Assert.Equal("1", Saved("TWEET_GIRAFFE_ENABLED_" + i));
+		for (int i = 0; i < Data.TWEET_GIRAFFE; i++) Assert.Equal("1", Saved("TWEET_GIRAFFE_ENABLED_" + i));
 		string look = Look();
-		for (int i = 0; i < 20; i++) Assert.Contains("giraffe " + i + " ", look);
+		for (int i = 0; i < GiraffeManager.FOOD_MAX; i++) Assert.Contains("giraffe " + i + " ", look);
 		Assert.Contains("sprite tweet_spec_en (alpha 0)", look);
 	}
 

@@ -30,7 +30,7 @@ public class Play
 	protected Manager Launch(params object[] saved)
 	{
 		folder = Directory.CreateTempSubdirectory("giraffe").FullName;
-		for (int i = 0; i < 10; i++) saved = new object[] { "FOOD_CHARGE_TIME_" + i, "1", "FOOD_CHARGE_LIMIT_" + i, "1" }.Concat(saved).ToArray();
+		for (int i = 0; i < GiraffeManager.TWEET_GIRAFFE_ID; i++) saved = new object[] { "FOOD_CHARGE_TIME_" + i, "1", "FOOD_CHARGE_LIMIT_" + i, "1" }.Concat(saved).ToArray();
 		return Relaunch(saved);
 	}
 
